@@ -59,6 +59,18 @@ public class NodeTests
 	}
 
 	[Fact]
+	public void MixColorsByKeyFramesBlendsEachSlotWithItsOwnSlotInTheNextKeyFrame()
+	{
+		// Three keyframes of two colours each.
+		var host = Run("mixColorsByKeyFrames", "Input Field Length=2", "Input Morph Float (0..1)=0.5",
+			"Input Colors=0,0,0,1,0.1,0,0,1,0.2,0,0,1,0.3,0,0,1,0.4,0,0,1,0.5,0,0,1");
+		AssertNear(new[] { 0.2, 0, 0, 1, 0.3, 0, 0, 1 }, host.Get("Output Colors"));
+
+		Frame(host, "Input Morph Float (0..1)=0.75");
+		AssertNear(new[] { 0.3, 0, 0, 1, 0.4, 0, 0, 1 }, host.Get("Output Colors"));
+	}
+
+	[Fact]
 	public void ParticlesCPUStepsTowardBothAttractors()
 	{
 		var host = Run("ParticlesCPU", "Vertices Count=1", "Input XYZ=1,0,0", "Input Velocity XYZ=1,0,0",

@@ -39,8 +39,8 @@ namespace VVVV.Nodes
             // ignored.
             FOutputC.SliceCount = FLength[0];
             
-            //full input index
-            double FIndex = FMorphFloat[0] * (FInputC.SliceCount-1);
+            //full keyframe index, over SliceCount/FLength keyframes
+            double FIndex = FMorphFloat[0] * (FInputC.SliceCount/FLength[0]-1);
             //fraction = blending factor
             double fraction = FIndex % 1;
             //int part = base index (row!)
@@ -51,9 +51,9 @@ namespace VVVV.Nodes
                 // Input colors are read as keyframes stored in consecutive blocks of FLength
                 // colors, so the base keyframe starts at keyframe index times block length.
                 int row = tempInt*FLength[0];
-                // Mixes the base keyframe with the next one, one block further on. With three
-                // keyframes and morph 0.75, FIndex is 1.5, giving base 1 and fraction 0.5.
-                FOutputC[i] = VColor.LerpRGBA(FInputC[row], FInputC[row + FLength[0]], fraction);
+                // Mixes slot i of the base keyframe with slot i of the next one, one block further
+                // on. With three keyframes and morph 0.75, FIndex is 1.5, giving base 1 and fraction 0.5.
+                FOutputC[i] = VColor.LerpRGBA(FInputC[row + i], FInputC[row + FLength[0] + i], fraction);
             }
         }
     }
