@@ -40,7 +40,7 @@ public class Host
 	}
 
 	// "pin name=v1,v2,..."; a colour pin takes r,g,b,a per slice, a bool pin 0 or 1.
-	public void Set(string assignment)
+	void Set(string assignment)
 	{
 		var parts = assignment.Split('=');
 		if (!FInputs.TryGetValue(parts[0], out var spread)) throw new ArgumentException("unknown pin: " + parts[0]);
@@ -57,8 +57,10 @@ public class Host
 				: (T)Convert.ChangeType(values[i], typeof(T));
 	}
 
-	public void Evaluate()
+	// One frame: sets the pins, then evaluates the node.
+	public void Frame(params string[] assignments)
 	{
+		foreach (var assignment in assignments) Set(assignment);
 		FNode.Evaluate(FInputs.Values.Max(spread => (int)spread.SliceCount));
 	}
 
@@ -91,14 +93,12 @@ public class Host
 		try
 		{
 			var host = new Host(args[0]);
-			foreach (var assignment in args.Skip(1)) host.Set(assignment);
-			host.Evaluate();
+			host.Frame(args.Skip(1).ToArray());
 			host.Print();
 			// Each line of redirected input is one more frame: "pin=values" separated by ';'.
 			for (string line; Console.IsInputRedirected && (line = Console.ReadLine()) != null; )
 			{
-				foreach (var assignment in line.Split(';', StringSplitOptions.RemoveEmptyEntries)) host.Set(assignment);
-				host.Evaluate();
+				host.Frame(line.Split(';', StringSplitOptions.RemoveEmptyEntries));
 				host.Print();
 			}
 			return 0;

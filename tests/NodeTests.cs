@@ -8,14 +8,8 @@ public class NodeTests
 	static Host Run(string node, params string[] assignments)
 	{
 		var host = new Host(node);
-		Frame(host, assignments);
+		host.Frame(assignments);
 		return host;
-	}
-
-	static void Frame(Host host, params string[] assignments)
-	{
-		foreach (var assignment in assignments) host.Set(assignment);
-		host.Evaluate();
 	}
 
 	static void AssertNear(double[] expected, double[] actual)
@@ -31,7 +25,7 @@ public class NodeTests
 		Assert.Equal(new double[] { 6, 2 }, host.Get("Output A"));
 		Assert.Equal(new double[] { 2, 1, 4, 3 }, host.Get("Output B"));
 
-		Frame(host, "Swap outputs=1");
+		host.Frame("Swap outputs=1");
 		Assert.Equal(new double[] { 2, 1 }, host.Get("Output A"));
 		Assert.Equal(new double[] { 6, 2, 4, 3 }, host.Get("Output B"));
 	}
@@ -66,7 +60,7 @@ public class NodeTests
 			"Input Colors=0,0,0,1,0.1,0,0,1,0.2,0,0,1,0.3,0,0,1,0.4,0,0,1,0.5,0,0,1");
 		AssertNear(new[] { 0.2, 0, 0, 1, 0.3, 0, 0, 1 }, host.Get("Output Colors"));
 
-		Frame(host, "Input Morph Float (0..1)=0.75");
+		host.Frame("Input Morph Float (0..1)=0.75");
 		AssertNear(new[] { 0.3, 0, 0, 1, 0.4, 0, 0, 1 }, host.Get("Output Colors"));
 	}
 
@@ -96,7 +90,7 @@ public class NodeTests
 		Assert.Equal(new[] { 0.625 }, host.Get("Output Percent"));
 
 		Thread.Sleep(10);
-		Frame(host, "Reset=0");
+		host.Frame("Reset=0");
 		Assert.Equal(new[] { 1.25 }, host.Get("Output Value"));
 		Assert.Equal(new[] { 1.5 }, host.Get("Output Time"));
 	}
@@ -107,11 +101,11 @@ public class NodeTests
 		var host = Run("LFOKeyFramed", "Stacked Input Times (Length) Field=1,2", "Reset=1", "Reset to Value=5");
 		Assert.Equal(new[] { 2.0 }, host.Get("Output Value"));
 		Assert.Equal(new[] { 1.0 }, host.Get("Output Percent"));
-		Frame(host, "Reset=0");
+		host.Frame("Reset=0");
 		Assert.Equal(new[] { 2.0 }, host.Get("Output Value"));
 
-		Frame(host, "Loop=1");
-		Frame(host);
+		host.Frame("Loop=1");
+		host.Frame();
 		Assert.Equal(new[] { 0.0 }, host.Get("Output Value"));
 	}
 
@@ -121,13 +115,13 @@ public class NodeTests
 		var host = Run("mixValuesByTimedKeyFrames", "Stacked Input Times (Length) Field=1,2", "Play=1", "Reset=1");
 		var start = host.Get("Output Value")[0];
 		Thread.Sleep(10);
-		Frame(host, "Reset=0");
+		host.Frame("Reset=0");
 		var playing = host.Get("Output Value")[0];
 		Assert.True(playing > start);
 
-		Frame(host, "Play=0");
+		host.Frame("Play=0");
 		Thread.Sleep(10);
-		Frame(host);
+		host.Frame();
 		Assert.Equal(playing, host.Get("Output Value")[0]);
 	}
 }
