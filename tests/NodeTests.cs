@@ -71,12 +71,15 @@ public class NodeTests
 			"Attractor XYZ=4,4,0", "Attractor 2 XYZ=1,0,2", "Attractor 2 Distance=1");
 		AssertNear(new[] { 2.55, 0.8, Math.Log(2) }, host.Get("Output XYZ"));
 		AssertNear(new[] { 1.55, 0.8, Math.Log(2) }, host.Get("Output Velocity"));
+
+		// At the defaults, attractor 2 pulls a point 2 away by log 2 and leaves one on it still.
+		AssertNear(new[] { 1 - Math.Log(2), 0, 0 }, Run("ParticlesCPU", "Vertices Count=1", "Input XYZ=2,0,0").Get("Output XYZ"));
+		Assert.Equal(new double[] { 0, 0, 0 }, Run("ParticlesCPU", "Vertices Count=1").Get("Output XYZ"));
 	}
 
 	[Fact]
 	public void ParticlesCPUSkipsTheSecondAttractorWithoutForceAndKeepsAShortPull()
 	{
-		// The second attractor's default distance 0 would give NaN were it not skipped.
 		var host = Run("ParticlesCPU", "Vertices Count=1", "Attractor XYZ=0.5,0,0", "Attractor 2 Force=0");
 		Assert.Equal(new[] { 0.5, 0, 0 }, host.Get("Output XYZ"));
 	}

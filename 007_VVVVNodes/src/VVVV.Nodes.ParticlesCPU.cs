@@ -41,7 +41,7 @@ namespace VVVV.Nodes
 		[Input("Attractor 2 Force", DefaultValue = 1)]
 		private ISpread<double> FAttractForce2;
 		
-		[Input("Attractor 2 Distance", DefaultValue = 0)]
+		[Input("Attractor 2 Distance", DefaultValue = 1)]
 		private ISpread<double> FAttractDistance2;
 
 		[Input("Velocity Continuity", DefaultValue = 0.95)]
@@ -102,9 +102,9 @@ namespace VVVV.Nodes
 					
 					// Natural log of distance over the reference distance: zero when the point
 					// sits exactly that far away, negative (pushing away) when closer, positive
-					// when farther. E.g. distance 2.718 with reference 1 gives 1. Zero distance
-					// gives negative infinity.
-					double attractScalar = Math.Log(diff.Length/FAttractDistance2[i/3]);
+					// when farther. E.g. distance 2.718 with reference 1 gives 1. A point on the
+					// attractor gets no push, as its direction is zero.
+					double attractScalar = diff.Length > 0 ? Math.Log(diff.Length/FAttractDistance2[i/3]) : 0;
 					
 					deltaPos += dir * attractScalar * FAttractForce2[i/3];
 				}
