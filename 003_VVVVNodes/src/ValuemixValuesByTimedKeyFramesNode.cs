@@ -48,12 +48,12 @@ namespace VVVV.Nodes
             // Only the first slice of Reset and Play is read.
             if (FReset[0])
             {
-                start = now.Ticks;
+                // Reset to Value is in seconds; one DateTime tick is 100 ns.
+                start = now.Ticks - (long)(FResetTo[0] * 10000000);
             }
-
             // While paused, start moves forward by each frame's elapsed ticks, so elapsed time
             // stays frozen and resumes from the same point when Play turns on.
-            if(!FPlay[0])
+            else if(!FPlay[0])
             {
                 // just to keep the same timing on startup.
                 start += now.Ticks - lastFrameTicks;
