@@ -40,19 +40,20 @@ namespace VVVV.Nodes
             FOutputC.SliceCount = FLength[0];
             
             //full keyframe index, over SliceCount/FLength keyframes
-            double FIndex = FMorphFloat[0] * (FInputC.SliceCount/FLength[0]-1);
+            double keyFrameIndex = FMorphFloat[0] * (FInputC.SliceCount/FLength[0]-1);
             //fraction = blending factor
-            double fraction = FIndex % 1;
+            double fraction = keyFrameIndex % 1;
             //int part = base index (row!)
-            int tempInt = Convert.ToInt32(FIndex - fraction);
+            int baseKeyFrame = Convert.ToInt32(keyFrameIndex - fraction);
             //now get input data
             for(int i=0; i<FLength[0]; i++)
             {
                 // Input colors are read as keyframes stored in consecutive blocks of FLength
                 // colors, so the base keyframe starts at keyframe index times block length.
-                int row = tempInt*FLength[0];
+                int row = baseKeyFrame*FLength[0];
                 // Mixes slot i of the base keyframe with slot i of the next one, one block further
-                // on. With three keyframes and morph 0.75, FIndex is 1.5, giving base 1 and fraction 0.5.
+                // on. With three keyframes and morph 0.75, keyFrameIndex is 1.5, giving base 1 and
+                // fraction 0.5.
                 FOutputC[i] = VColor.LerpRGBA(FInputC[row + i], FInputC[row + FLength[0] + i], fraction);
             }
         }
