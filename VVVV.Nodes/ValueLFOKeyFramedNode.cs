@@ -84,7 +84,7 @@ namespace VVVV.Nodes
             {
                 // Segment index minus the unplayed fraction: with lengths 1,2 at time 1.5, 2 - (3
                 // - 1.5)/2 = 1.25.
-                FOutput[0] = (double)i - (endtime - ActualTime) / (double)FInputTimes[i - 1];
+                FOutput[0] = i - (endtime - ActualTime) / FInputTimes[i - 1];
                 if (FOutput[0] > FInputTimes.SliceCount)
                 {
                     // Past the last segment the value is held at the segment count; with Loop, the
