@@ -63,7 +63,7 @@ namespace VVVV.Nodes
             if (FReset[0])
             {
                 // One DateTime tick is 100 ns, so seconds times 10^7 gives ticks.
-                start = now.Ticks - (long)(FResetTo[0] * 10000000);
+                start = now.Ticks - (long)(FResetTo[0] * TimeSpan.TicksPerSecond);
             }
             else if (!FPlay[0])
             {

@@ -49,7 +49,7 @@ namespace VVVV.Nodes
             if (FReset[0])
             {
                 // Reset to Value is in seconds; one DateTime tick is 100 ns.
-                start = now.Ticks - (long)(FResetTo[0] * 10000000);
+                start = now.Ticks - (long)(FResetTo[0] * TimeSpan.TicksPerSecond);
             }
             // While paused, start moves forward by each frame's elapsed ticks, so elapsed time
             // stays frozen and resumes from the same point when Play turns on.
